@@ -27,15 +27,19 @@ namespace tsSFTP
             try
             {
                 System.IO.FileStream Fichero;
-                var sFTP = new SftpClient(ServidorFTP.Servidor, ServidorFTP.Puerto, ServidorFTP.Usuario, ServidorFTP.Contraseña);
-                sFTP.OperationTimeout = TimeSpan.FromMilliseconds(ServidorFTP.Timeout);
-                sFTP.Connect();
-                // FileMode.Create truncates an existing file, so a failed download can leave the
-                // local file empty or partial.
-                Fichero = new System.IO.FileStream(FicheroDestino, System.IO.FileMode.Create);
-                sFTP.DownloadFile(FicheroOrigen, Fichero);
-                Fichero.Close();
-                sFTP.Disconnect();
+                using (var sFTP = new SftpClient(ServidorFTP.Servidor, ServidorFTP.Puerto, ServidorFTP.Usuario, ServidorFTP.Contraseña))
+                {
+                    sFTP.OperationTimeout = TimeSpan.FromMilliseconds(ServidorFTP.Timeout);
+                    sFTP.Connect();
+                    // FileMode.Create truncates an existing file, so a failed download can leave the
+                    // local file empty or partial.
+                    using (Fichero = new System.IO.FileStream(FicheroDestino, System.IO.FileMode.Create))
+                    {
+                        sFTP.DownloadFile(FicheroOrigen, Fichero);
+                        Fichero.Close();
+                    }
+                    sFTP.Disconnect();
+                }
             }
             catch (Exception ex)
             {
@@ -54,9 +58,11 @@ namespace tsSFTP
             {
                 System.IO.FileStream Fichero;
 
-                Fichero = new System.IO.FileStream(FicheroDestino, System.IO.FileMode.Create);
-                SFTP.DownloadFile(FicheroOrigen, Fichero);
-                Fichero.Close();
+                using (Fichero = new System.IO.FileStream(FicheroDestino, System.IO.FileMode.Create))
+                {
+                    SFTP.DownloadFile(FicheroOrigen, Fichero);
+                    Fichero.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -72,14 +78,18 @@ namespace tsSFTP
             try
             {
                 System.IO.FileStream Fichero;
-                var sFTP = new SftpClient(ServidorFTP.Servidor, ServidorFTP.Puerto, ServidorFTP.Usuario, ServidorFTP.Contraseña);
-                sFTP.OperationTimeout = TimeSpan.FromMilliseconds(ServidorFTP.Timeout);
-                sFTP.Connect();
-                // Opened after Connect, so a connection failure never locks the local file.
-                Fichero = new System.IO.FileStream(FicheroOrigen, System.IO.FileMode.Open);
-                sFTP.UploadFile(Fichero, FicheroDestino);
-                Fichero.Close();
-                sFTP.Disconnect();
+                using (var sFTP = new SftpClient(ServidorFTP.Servidor, ServidorFTP.Puerto, ServidorFTP.Usuario, ServidorFTP.Contraseña))
+                {
+                    sFTP.OperationTimeout = TimeSpan.FromMilliseconds(ServidorFTP.Timeout);
+                    sFTP.Connect();
+                    // Opened after Connect, so a connection failure never locks the local file.
+                    using (Fichero = new System.IO.FileStream(FicheroOrigen, System.IO.FileMode.Open))
+                    {
+                        sFTP.UploadFile(Fichero, FicheroDestino);
+                        Fichero.Close();
+                    }
+                    sFTP.Disconnect();
+                }
             }
             catch (Exception ex)
             {
@@ -93,11 +103,13 @@ namespace tsSFTP
             try
             {
 
-                var sFTP = new SftpClient(ServidorFTP.Servidor, ServidorFTP.Puerto, ServidorFTP.Usuario, ServidorFTP.Contraseña);
-                sFTP.OperationTimeout = TimeSpan.FromMilliseconds(ServidorFTP.Timeout);
-                sFTP.Connect();
-                sFTP.Delete(FicheroDestino);
-                sFTP.Disconnect();
+                using (var sFTP = new SftpClient(ServidorFTP.Servidor, ServidorFTP.Puerto, ServidorFTP.Usuario, ServidorFTP.Contraseña))
+                {
+                    sFTP.OperationTimeout = TimeSpan.FromMilliseconds(ServidorFTP.Timeout);
+                    sFTP.Connect();
+                    sFTP.Delete(FicheroDestino);
+                    sFTP.Disconnect();
+                }
             }
             catch (Exception ex)
             {
@@ -109,13 +121,15 @@ namespace tsSFTP
         {
             try
             {
-                var sFTP = new SftpClient(ServidorFTP.Servidor, ServidorFTP.Puerto, ServidorFTP.Usuario, ServidorFTP.Contraseña);
-                sFTP.OperationTimeout = TimeSpan.FromMilliseconds(ServidorFTP.Timeout);
-                sFTP.Connect();
-                // Skips creation when the path already exists, making repeated calls harmless.
-                if (!sFTP.Exists(Directorio))
-                    sFTP.CreateDirectory(Directorio);
-                sFTP.Disconnect();
+                using (var sFTP = new SftpClient(ServidorFTP.Servidor, ServidorFTP.Puerto, ServidorFTP.Usuario, ServidorFTP.Contraseña))
+                {
+                    sFTP.OperationTimeout = TimeSpan.FromMilliseconds(ServidorFTP.Timeout);
+                    sFTP.Connect();
+                    // Skips creation when the path already exists, making repeated calls harmless.
+                    if (!sFTP.Exists(Directorio))
+                        sFTP.CreateDirectory(Directorio);
+                    sFTP.Disconnect();
+                }
             }
             catch (Exception ex)
             {
@@ -126,11 +140,13 @@ namespace tsSFTP
         {
             try
             {
-                var sFTP = new SftpClient(ServidorFTP.Servidor, ServidorFTP.Puerto, ServidorFTP.Usuario, ServidorFTP.Contraseña);
-                sFTP.OperationTimeout = TimeSpan.FromMilliseconds(ServidorFTP.Timeout);
-                sFTP.Connect();
-                sFTP.RenameFile(ArchivoA, ArchivoB);
-                sFTP.Disconnect();
+                using (var sFTP = new SftpClient(ServidorFTP.Servidor, ServidorFTP.Puerto, ServidorFTP.Usuario, ServidorFTP.Contraseña))
+                {
+                    sFTP.OperationTimeout = TimeSpan.FromMilliseconds(ServidorFTP.Timeout);
+                    sFTP.Connect();
+                    sFTP.RenameFile(ArchivoA, ArchivoB);
+                    sFTP.Disconnect();
+                }
             }
             catch (Exception ex)
             {
@@ -160,15 +176,17 @@ namespace tsSFTP
         {
             try
             {
-                var sFTP = new SftpClient(ServidorFTP.Servidor, ServidorFTP.Puerto, ServidorFTP.Usuario, ServidorFTP.Contraseña);
-                // No OperationTimeout is set here, so the client's own default applies instead of
-                // ServidorFTP.Timeout.
-                sFTP.Connect();
-                var Ficheros = sFTP.ListDirectory(Ruta);
-                sFTP.Disconnect();
-                // The listing is already fully read, so projecting it after Disconnect still
-                // works.
-                return Ficheros.Select(x => x.FullName).ToList();
+                using (var sFTP = new SftpClient(ServidorFTP.Servidor, ServidorFTP.Puerto, ServidorFTP.Usuario, ServidorFTP.Contraseña))
+                {
+                    // No OperationTimeout is set here, so the client's own default applies instead of
+                    // ServidorFTP.Timeout.
+                    sFTP.Connect();
+                    var Ficheros = sFTP.ListDirectory(Ruta);
+                    sFTP.Disconnect();
+                    // The listing is already fully read, so projecting it after Disconnect still
+                    // works.
+                    return Ficheros.Select(x => x.FullName).ToList();
+                }
             }
             catch (Exception ex)
             {
@@ -184,12 +202,14 @@ namespace tsSFTP
         {
             try
             {
-                var sFTP = new SftpClient(ServidorFTP.Servidor, ServidorFTP.Puerto, ServidorFTP.Usuario, ServidorFTP.Contraseña);
-                sFTP.OperationTimeout = TimeSpan.FromMilliseconds(ServidorFTP.Timeout);
-                sFTP.Connect();
-                var resultado = sFTP.Exists(Archivo);
-                sFTP.Disconnect();
-                return resultado;
+                using (var sFTP = new SftpClient(ServidorFTP.Servidor, ServidorFTP.Puerto, ServidorFTP.Usuario, ServidorFTP.Contraseña))
+                {
+                    sFTP.OperationTimeout = TimeSpan.FromMilliseconds(ServidorFTP.Timeout);
+                    sFTP.Connect();
+                    var resultado = sFTP.Exists(Archivo);
+                    sFTP.Disconnect();
+                    return resultado;
+                }
             }
             catch (Exception ex)
             {

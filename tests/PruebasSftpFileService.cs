@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Renci.SshNet;
 using Renci.SshNet.Common;
 using Xunit;
@@ -102,16 +103,32 @@ namespace tsSFTP.Pruebas
             Assert.False(SftpFileService.ExisteArchivo(Carpeta + "/no.txt", Servidor));
         }
 
-        [Fact]
-        public void EnviaFicheroLocalQueFaltaLanza()
+        /// <summary>
+        /// Connections that the test server (port 2222, 08AE in /proc/net/tcp) still holds open, counted at its own end.
+        /// </summary>
+        private static int Conexiones()
         {
-            Assert.Throws<FileNotFoundException>(() => SftpFileService.EnviaFichero(Local + ".no", Carpeta + "/a.txt", Servidor));
+            return File.ReadLines("/proc/net/tcp").Select(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries)).Count(c => c[1].EndsWith(":08AE") && c[3] == "01");
         }
 
         [Fact]
-        public void DescargaFicheroRemotoQueFaltaLanza()
+        public void EnviaFicheroQueFallaLanzaYLoCierraTodo()
         {
+            int Antes = Conexiones();
+            Assert.Throws<FileNotFoundException>(() => SftpFileService.EnviaFichero(Local + ".no", Carpeta + "/a.txt", Servidor));
+            Assert.Throws<SftpPathNotFoundException>(() => SftpFileService.EnviaFichero(Local, Carpeta + "/no/a.txt", Servidor));
+            File.Open(Local, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+            Assert.Equal(Antes, Conexiones());
+        }
+
+        [Fact]
+        public void DescargaFicheroRemotoQueFaltaLanzaYLoCierraTodo()
+        {
+            int Antes = Conexiones();
             Assert.Throws<SftpPathNotFoundException>(() => SftpFileService.DescargaFichero(Local, Carpeta + "/no.txt", Servidor));
+            Assert.Throws<SftpPathNotFoundException>(() => SftpFileService.DescargaFichero(Local, Carpeta + "/no.txt", Cliente));
+            File.Open(Local, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+            Assert.Equal(Antes, Conexiones());
         }
 
         [Fact]
