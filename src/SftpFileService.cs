@@ -26,14 +26,13 @@ namespace tsSFTP
 
             try
             {
-                System.IO.FileStream Fichero;
                 using (var sFTP = new SftpClient(ServidorFTP.Servidor, ServidorFTP.Puerto, ServidorFTP.Usuario, ServidorFTP.Contraseña))
                 {
                     sFTP.OperationTimeout = TimeSpan.FromMilliseconds(ServidorFTP.Timeout);
                     sFTP.Connect();
                     // FileMode.Create truncates an existing file, so a failed download can leave the
                     // local file empty or partial.
-                    using (Fichero = new System.IO.FileStream(FicheroDestino, System.IO.FileMode.Create))
+                    using (var Fichero = new System.IO.FileStream(FicheroDestino, System.IO.FileMode.Create))
                     {
                         sFTP.DownloadFile(FicheroOrigen, Fichero);
                         Fichero.Close();
@@ -56,9 +55,8 @@ namespace tsSFTP
 
             try
             {
-                System.IO.FileStream Fichero;
 
-                using (Fichero = new System.IO.FileStream(FicheroDestino, System.IO.FileMode.Create))
+                using (var Fichero = new System.IO.FileStream(FicheroDestino, System.IO.FileMode.Create))
                 {
                     SFTP.DownloadFile(FicheroOrigen, Fichero);
                     Fichero.Close();
@@ -77,13 +75,12 @@ namespace tsSFTP
         {
             try
             {
-                System.IO.FileStream Fichero;
                 using (var sFTP = new SftpClient(ServidorFTP.Servidor, ServidorFTP.Puerto, ServidorFTP.Usuario, ServidorFTP.Contraseña))
                 {
                     sFTP.OperationTimeout = TimeSpan.FromMilliseconds(ServidorFTP.Timeout);
                     sFTP.Connect();
                     // Opened after Connect, so a connection failure never locks the local file.
-                    using (Fichero = new System.IO.FileStream(FicheroOrigen, System.IO.FileMode.Open))
+                    using (var Fichero = new System.IO.FileStream(FicheroOrigen, System.IO.FileMode.Open))
                     {
                         sFTP.UploadFile(Fichero, FicheroDestino);
                         Fichero.Close();
